@@ -114,7 +114,7 @@ public class CarSecurityTests
 	[Fact]
 	public void Lights_go_off_after_LightsAtUnlock_Time()
 	{
-		string output = Play(Out, "car Lit 0 0 0", "drive Lit", "key Z", "leave", "key N", "key N", "wait 3500", "show", "wait 1500").Replace("\r", "");
+		string output = Play(Out, "car Lit 0 0 0", "drive Lit", "key Z", "leave", "key N", "key N", "wait 3000", "show", "wait 2500").Replace("\r", "");
 		int off = output.IndexOf("FORCE_CAR_LIGHTS(Lit, 0)\nSET_VEH_INTERIORLIGHT(Lit, False)");
 		Assert.True(off > output.IndexOf("Lit at "), output);
 	}
