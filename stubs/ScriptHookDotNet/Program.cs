@@ -19,8 +19,6 @@ namespace ScriptHookDotNet
 			Game.InstallFolder = Path.GetFullPath(args.Length > 0 ? args[0] : ".");
 			Game.Player = new Player();
 			Game.Vehicles = new List<Vehicle>();
-			AppDomain.CurrentDomain.AssemblyResolve += (s, e) =>
-				new AssemblyName(e.Name).Name == "ScriptHookDotNet" ? typeof(Script).Assembly : null;
 			var scripts = new List<Script>();
 			foreach (string file in Directory.GetFiles(Path.Combine(Game.InstallFolder, "scripts"), "*.net.dll"))
 				foreach (Type type in Assembly.LoadFrom(file).GetTypes())
