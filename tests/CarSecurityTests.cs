@@ -32,7 +32,7 @@ public class CarSecurityTests
 		Console.SetIn(new StringReader(string.Join("\n", commands)));
 		Console.SetOut(output);
 		Program.Main(new[] { game });
-		return output.ToString();
+		return output.ToString().Replace("\r", "");
 	}
 
 	private static string Show(string output, string car)
@@ -88,7 +88,7 @@ public class CarSecurityTests
 		string output = Play(Out, "car Lock 0 0 0", "drive Lock", "key Z", "goto 40 0 0", "key N", "show");
 		Assert.Contains("Car Locked", output);
 		Assert.DoesNotContain("Error: Sound", output);
-		Assert.Contains("SET_VEH_INDICATORLIGHTS(Lock, True)\nSET_VEH_INDICATORLIGHTS(Lock, False)\nSET_VEH_ALARM(Lock, True)", output.Replace("\r", ""));
+		Assert.Contains("SET_VEH_INDICATORLIGHTS(Lock, True)\nSET_VEH_INDICATORLIGHTS(Lock, False)\nSET_VEH_ALARM(Lock, True)", output);
 		Assert.Equal("Lock at (0, 0, 0), doors LockedNoPlayer, hotwire True, blip Blue scale 1 OnlyMap 'Your car'", Show(output, "Lock"));
 	}
 
@@ -104,7 +104,7 @@ public class CarSecurityTests
 	[Fact]
 	public void Unlocks_the_car_by_remote()
 	{
-		string output = Play(Out, "car Open 0 0 0", "drive Open", "key Z", "leave", "key N", "key N", "show").Replace("\r", "");
+		string output = Play(Out, "car Open 0 0 0", "drive Open", "key Z", "leave", "key N", "key N", "show");
 		string unlock = output.Substring(output.IndexOf("Car Unlocked"));
 		Assert.Contains("FORCE_CAR_LIGHTS(Open, 2)\nSET_VEH_INTERIORLIGHT(Open, True)", unlock);
 		Assert.Contains("SET_VEH_INDICATORLIGHTS(Open, True)\nSET_VEH_INDICATORLIGHTS(Open, False)\nSET_VEH_INDICATORLIGHTS(Open, True)\nSET_VEH_INDICATORLIGHTS(Open, False)", unlock);
@@ -114,7 +114,7 @@ public class CarSecurityTests
 	[Fact]
 	public void Lights_go_off_after_LightsAtUnlock_Time()
 	{
-		string output = Play(Out, "car Lit 0 0 0", "drive Lit", "key Z", "leave", "key N", "key N", "wait 3000", "show", "wait 2500").Replace("\r", "");
+		string output = Play(Out, "car Lit 0 0 0", "drive Lit", "key Z", "leave", "key N", "key N", "wait 3000", "show", "wait 2500");
 		int off = output.IndexOf("FORCE_CAR_LIGHTS(Lit, 0)\nSET_VEH_INTERIORLIGHT(Lit, False)");
 		Assert.True(off > output.IndexOf("Lit at "), output);
 	}
@@ -122,7 +122,7 @@ public class CarSecurityTests
 	[Fact]
 	public void Panic_alarm_leaves_the_lock_state()
 	{
-		string output = Play(Out, "car Panic 0 0 0", "drive Panic", "key Z", "leave", "key shift+N", "key N", "show").Replace("\r", "");
+		string output = Play(Out, "car Panic 0 0 0", "drive Panic", "key Z", "leave", "key shift+N", "key N", "show");
 		Assert.Contains("Panic Mode Activated", output);
 		Assert.Contains("SET_VEH_ALARM(Panic, True)\nTRIGGER_VEH_ALARM(Panic, True)\nFLASH_BLIP(Panic, True)", output);
 		Assert.Contains("Car Locked", output);
