@@ -117,6 +117,7 @@ public class CarSecurityTests
 		string output = Play(Out, "car Lit 0 0 0", "drive Lit", "key Z", "leave", "key N", "key N", "wait 3000", "show", "wait 2500");
 		int off = output.IndexOf("FORCE_CAR_LIGHTS(Lit, 0)\nSET_VEH_INTERIORLIGHT(Lit, False)");
 		Assert.True(off > output.IndexOf("Lit at "), output);
+		Assert.DoesNotContain("Error:", output);
 	}
 
 	[Fact]

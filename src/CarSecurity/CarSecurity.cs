@@ -30,6 +30,7 @@ namespace CarSecurity
 		private bool LightsOn, InteriorLightsOn;
 		private int LightsOnTime;
 		private bool LightsCurrentOn;
+		private DateTime LightsOffTime;
 		
 		private bool Armed;
 		private Blip SavedVehicleBlip;
@@ -97,33 +98,6 @@ namespace CarSecurity
 			// Shares LockKey with RemoteLock; the modified press triggers the panic alarm instead
 			// of lock or unlock.
 			BindKey(Settings.GetValueKey("LockKey", "KEYS", Keys.N), true, false, false, new KeyPressDelegate(InstantAlarm));
-			
-			if (LightsOn || InteriorLightsOn)
-			{
-				// Background poller: once an unlock turns the lights on, it sleeps LightsOnTime
-				// (default 5000 ms) and then switches them off. With the default, lights go off
-				// 5000 to 5200 ms after unlock. It runs off the script thread and is never
-				// stopped.
-				ThreadStart DelayedLightsOff = delegate
-				{
-					while (true)
-					{
-						if (LightsCurrentOn)
-						{
-							Thread.Sleep(LightsOnTime);
-							SwitchHeadLight(false);
-							SwitchIntLight(false);
-							LightsCurrentOn = false;
-						}
-						Thread.Sleep(200);
-					}
-				};
-				Thread thread = new Thread((ThreadStart)DelayedLightsOff);
-				thread.Priority = ThreadPriority.BelowNormal;
-				thread.IsBackground = true;
-				
-				thread.Start();
-			}
 		}
 		
 		/// <summary>
@@ -354,13 +328,14 @@ namespace CarSecurity
 							SavedVehicleBlip.Scale = 2;
 							SavedVehicle.DoorLock = DoorLock.None;
 							
-							// LightsCurrentOn is set only after the lights are switched on, so the
-							// poller's countdown starts from this unlock.
+							// Each unlock sets the time the tick switches the lights off, so the
+							// countdown starts from this unlock.
 							if (LightsOn || InteriorLightsOn)
 							{
 								SwitchHeadLight(true);
 								SwitchIntLight(true);
 								
+								LightsOffTime = DateTime.UtcNow.AddMilliseconds(LightsOnTime);
 								LightsCurrentOn = true;
 							}
 							
@@ -481,6 +456,14 @@ namespace CarSecurity
 			if (Player.Character.isInVehicle())
 			{
 				LastVehicle = CurrentVehicle;
+			}
+			// Natives run only on this script thread, so the unlock lights go off here, at the first
+			// tick after LightsOnTime: with the defaults 5000 to 6000 ms after unlock.
+			if (LightsCurrentOn && DateTime.UtcNow >= LightsOffTime)
+			{
+				SwitchHeadLight(false);
+				SwitchIntLight(false);
+				LightsCurrentOn = false;
 			}
 		}
 	}

@@ -1,6 +1,7 @@
 // Stand-in for the game's .NET script hook: native calls, which it prints instead of running in a game.
 using System;
 using System.Linq;
+using System.Threading;
 
 namespace GTA.Native
 {
@@ -44,8 +45,12 @@ namespace GTA.Native
 
 	public static class Function
 	{
+		// The game is not thread safe: natives run only on the thread that hosts the scripts.
+		internal static Thread ScriptThread;
+
 		public static void Call(string name, params Parameter[] args)
 		{
+			if (Thread.CurrentThread != ScriptThread) throw new InvalidOperationException(name + " called off the script thread");
 			Console.WriteLine(name + "(" + string.Join(", ", args.Select(a => a.Value)) + ")");
 			if (name == "GET_VEHICLE_PLAYER_WOULD_ENTER")
 			{

@@ -9,6 +9,7 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using GTA;
+using GTA.Native;
 
 namespace ScriptHookDotNet
 {
@@ -17,6 +18,7 @@ namespace ScriptHookDotNet
 		public static void Main(string[] args)
 		{
 			Game.InstallFolder = Path.GetFullPath(args.Length > 0 ? args[0] : ".");
+			Function.ScriptThread = Thread.CurrentThread;
 			Game.Player = new Player();
 			Game.Vehicles = new List<Vehicle>();
 			var scripts = new List<Script>();
