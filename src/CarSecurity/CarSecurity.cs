@@ -25,7 +25,7 @@ namespace CarSecurity
 		private bool beep, ShowMessages;
 		private float DistanceToLock;
 		
-		private int Blink1Time, Blink2Time, Blink3Time;
+		private int UnlockBlinkTime, UnlockBlinkPauseTime, LockBlinkTime;
 		private bool LightsOn, InteriorLightsOn;
 		private int LightsOnTime;
 		private bool LightsCurrentOn;
@@ -74,9 +74,9 @@ namespace CarSecurity
 			SavedVehicleBlip = null;
 			LastVehicle = null;
 			
-			Blink1Time = Settings.GetValueInteger("UnlockBlink_Time", "LIGHTS", 300);
-			Blink2Time = Settings.GetValueInteger("UnlockBlink_Pause_Time", "LIGHTS", 200);
-			Blink3Time = Settings.GetValueInteger("LockBlink_Time", "LIGHTS", 1000);
+			UnlockBlinkTime = Settings.GetValueInteger("UnlockBlink_Time", "LIGHTS", 300);
+			UnlockBlinkPauseTime = Settings.GetValueInteger("UnlockBlink_Pause_Time", "LIGHTS", 200);
+			LockBlinkTime = Settings.GetValueInteger("LockBlink_Time", "LIGHTS", 1000);
 			
 			InteriorLightsOn = Settings.GetValueBool("InteriorLightAtUnlock", "LIGHTS", true);
 			LightsOn = Settings.GetValueBool("LightsAtUnlock", "LIGHTS", true);
@@ -306,7 +306,7 @@ namespace CarSecurity
 							
 							// Wait blocks this script for the whole blink: one flash of
 							// LockBlink_Time, default 1000 ms.
-							Wait(Blink3Time);
+							Wait(LockBlinkTime);
 							
 							Function.Call("SET_VEH_INDICATORLIGHTS", new Parameter[] {SavedVehicle, false});
 							Function.Call("SET_VEH_ALARM", new Parameter[] { SavedVehicle, true });
@@ -352,15 +352,15 @@ namespace CarSecurity
 							
 							// The unlock gives two flashes: 300 ms on, 200 ms off, 300 ms on with
 							// the defaults, about 800 ms in total.
-							Wait(Blink1Time);
+							Wait(UnlockBlinkTime);
 							
 							Function.Call("SET_VEH_INDICATORLIGHTS", new Parameter[] {SavedVehicle, false});
 							
-							Wait(Blink2Time);
+							Wait(UnlockBlinkPauseTime);
 							
 							Function.Call("SET_VEH_INDICATORLIGHTS", new Parameter[] {SavedVehicle, true});
 							
-							Wait(Blink1Time);
+							Wait(UnlockBlinkTime);
 							
 							Function.Call("SET_VEH_INDICATORLIGHTS", new Parameter[] {SavedVehicle, false});
 							
