@@ -425,8 +425,7 @@ namespace CarSecurity
 			{
 				if (SavedVehicleBlip != null)
 				{
-					Vector3 pos = Player.Character.Position;
-					if (pos.DistanceTo(SavedVehicle.Position) < DistanceToLock && SavedVehicle.isAlive)
+					if (Player.Character.Position.DistanceTo(SavedVehicle.Position) < DistanceToLock && SavedVehicle.isAlive)
 					{
 						// This repeats the range test above, so it always passes here.
 						if (Player.Character.Position.DistanceTo(SavedVehicle.Position) < DistanceToLock)
