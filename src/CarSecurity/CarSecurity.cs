@@ -377,13 +377,13 @@ namespace CarSecurity
 			}
 		}
 		
-		private void SwitchIntLight (bool s)
+		private void SwitchIntLight (bool on)
 		{
 			try
 			{
 				if (InteriorLightsOn)
 				{
-					Function.Call("SET_VEH_INTERIORLIGHT", new Parameter[] {SavedVehicle, s});
+					Function.Call("SET_VEH_INTERIORLIGHT", new Parameter[] {SavedVehicle, on});
 				}
 			}
 			catch (Exception ex)
@@ -392,7 +392,7 @@ namespace CarSecurity
 			}
 		}
 		
-		private void SwitchHeadLight (bool s)
+		private void SwitchHeadLight (bool on)
 		{
 			try
 			{
@@ -401,7 +401,7 @@ namespace CarSecurity
 					// FORCE_CAR_LIGHTS is passed 0 for off and 2 for on; UnsetCar also passes 0
 					// when the car is released.
 					int state = 0;
-					switch (s)
+					switch (on)
 					{
 						case false:
 							state = 0;
