@@ -26,7 +26,7 @@ namespace CarSecurity
 		private float DistanceToLock;
 		
 		private int UnlockBlinkTime, UnlockBlinkPauseTime, LockBlinkTime;
-		private bool LightsOn, InteriorLightsOn;
+		private bool LightsAtUnlock, InteriorLightAtUnlock;
 		private int LightsOnTime;
 		private bool LightsCurrentOn;
 		private DateTime LightsOffTime;
@@ -78,8 +78,8 @@ namespace CarSecurity
 			UnlockBlinkPauseTime = Settings.GetValueInteger("UnlockBlink_Pause_Time", "LIGHTS", 200);
 			LockBlinkTime = Settings.GetValueInteger("LockBlink_Time", "LIGHTS", 1000);
 			
-			InteriorLightsOn = Settings.GetValueBool("InteriorLightAtUnlock", "LIGHTS", true);
-			LightsOn = Settings.GetValueBool("LightsAtUnlock", "LIGHTS", true);
+			InteriorLightAtUnlock = Settings.GetValueBool("InteriorLightAtUnlock", "LIGHTS", true);
+			LightsAtUnlock = Settings.GetValueBool("LightsAtUnlock", "LIGHTS", true);
 			LightsOnTime = Settings.GetValueInteger("LightsAtUnlock_Time", "LIGHTS", 5000);
 			
 			Interval = 1000;
@@ -329,7 +329,7 @@ namespace CarSecurity
 							
 							// Each unlock sets the time the tick switches the lights off, so the
 							// countdown starts from this unlock.
-							if (LightsOn || InteriorLightsOn)
+							if (LightsAtUnlock || InteriorLightAtUnlock)
 							{
 								SwitchHeadLight(true);
 								SwitchIntLight(true);
@@ -381,7 +381,7 @@ namespace CarSecurity
 		{
 			try
 			{
-				if (InteriorLightsOn)
+				if (InteriorLightAtUnlock)
 				{
 					Function.Call("SET_VEH_INTERIORLIGHT", new Parameter[] {SavedVehicle, on});
 				}
@@ -396,7 +396,7 @@ namespace CarSecurity
 		{
 			try
 			{
-				if (LightsOn)
+				if (LightsAtUnlock)
 				{
 					// FORCE_CAR_LIGHTS is passed 0 for off and 2 for on; UnsetCar also passes 0
 					// when the car is released.
